@@ -382,18 +382,17 @@ namespace plog
 					case MissionEventType.CampaignFinish:
 					case MissionEventType.MissionFinish:
 					case MissionEventType.TakeOff:
-					case MissionEventType.LeaveCockpit:
 						continue;
 				}
 
 				{
-					// Duration() makes the gap positive whatever the event order. Minutes is only
-					// the minutes part of the span, so a gap of 1h05m yields 5, not 65.
+					// Duration() makes the gap positive whatever the event order. TotalMinutes counts
+					// the whole gap, so 1h05m yields 65.
 					var printTimeDuration = (prevTime - e.Timestamp).Duration();
-					int eventsCountDuration = printTimeDuration.Minutes;
+					int eventsCountDuration = (int)printTimeDuration.TotalMinutes;
 					// This counter starts at 5, so the first shown event always prints a
 					// timestamp. After that a new timestamp appears every fifth event, after a gap
-					// of more than 10 in the minutes part, or before landmark events.
+					// of more than 10 minutes, or before landmark events.
 					eventsFromPrevPrint++;
 					if (eventsCountDuration > 10 || eventsFromPrevPrint >= 5 || e.Event == MissionEventType.LeaveAirplane || e.Event == MissionEventType.KilledInAction || e.Event == MissionEventType.TargetKilled)
 					{
