@@ -83,10 +83,10 @@ namespace plog
 			var jsonSerializer = new JsonSerializer();
 			jsonSerializer.Converters.Add(new Newtonsoft.Json.Converters.StringEnumConverter());
 
-			using (StreamReader sw = new StreamReader("GameObjects.json"))
-			using (JsonReader writer = new JsonTextReader(sw))
+			using (StreamReader sr = new StreamReader("GameObjects.json"))
+			using (JsonReader reader = new JsonTextReader(sr))
 			{
-				gameobjectsGroupping = jsonSerializer.Deserialize<Dictionary<string, UnitType>>(writer);
+				gameobjectsGroupping = jsonSerializer.Deserialize<Dictionary<string, UnitType>>(reader);
 			}
 
 			return new GameObjectsData(gameobjectsGroupping);
