@@ -216,8 +216,8 @@ namespace plog
 				stats[i] = allPlayers[i].GetStats(missionLog.MissionCountries);
 				var statsValues = stats[i].GetKillDeathCounters();
 
-				var priorityCoalition = allPlayers[i].GetPriorityCountry(matchCountries);
-				int coalitionIndex = (int)Utility.GetCountryCoalition(matchCountries, priorityCoalition);
+				var priorityCountry = allPlayers[i].GetPriorityCountry(matchCountries);
+				int coalitionIndex = (int)Utility.GetCountryCoalition(matchCountries, priorityCountry);
 				if (coalitionIndex < 0 || coalitionIndex >= priorityCount.Length)
 					continue;
 				// Only these four counters rank players for the highlight; the other kill columns
