@@ -389,12 +389,12 @@ namespace plog
 					// Duration() makes the gap positive whatever the event order. TotalMinutes counts
 					// the whole gap, so 1h05m yields 65.
 					var printTimeDuration = (prevTime - e.Timestamp).Duration();
-					int eventsCountDuration = (int)printTimeDuration.TotalMinutes;
+					int minutesFromPrevPrint = (int)printTimeDuration.TotalMinutes;
 					// This counter starts at 5, so the first shown event always prints a
 					// timestamp. After that a new timestamp appears every fifth event, after a gap
 					// of more than 10 minutes, or before landmark events.
 					eventsFromPrevPrint++;
-					if (eventsCountDuration > 10 || eventsFromPrevPrint >= 5 || e.Event == MissionEventType.LeaveAirplane || e.Event == MissionEventType.KilledInAction || e.Event == MissionEventType.TargetKilled)
+					if (minutesFromPrevPrint > 10 || eventsFromPrevPrint >= 5 || e.Event == MissionEventType.LeaveAirplane || e.Event == MissionEventType.KilledInAction || e.Event == MissionEventType.TargetKilled)
 					{
 						eventsFromPrevPrint = 0;
 
